@@ -1,0 +1,15 @@
+public enum HUDCategory
+{
+    HUDCategoryWaiting,
+    HUDCategorySuccess,
+    HUDCategoryFail
+};
+
+public enum GameState
+{
+    GameStateWaiting,
+    GameStateReadying,
+    GameStatePlaying,
+    GameStateVictory,
+    GameStateResult
+};
