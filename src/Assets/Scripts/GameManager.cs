@@ -253,7 +253,7 @@ public class GameManager : MonoBehaviour
 
     public void DebugReload()
     {
-        StopCoroutine(GameLoop());
+        StopAllCoroutines();
         StartCoroutine(GameLoop());
     }
 }

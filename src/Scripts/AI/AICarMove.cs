@@ -5,5 +5,6 @@ using Random = UnityEngine.Random;
 internal enum AICarMoveType
 {
     AICarMoveTypeRotate,
-    AICarMoveTypeFollow
+    AICarMoveTypeFollow,
+    AICarMoveTypeWander
 }

@@ -7,6 +7,7 @@ public enum HUDCategory
 
 public enum GameState
 {
+    GameStateInit,
     GameStateWaiting,
     GameStateReadying,
     GameStatePlaying,

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class NativeBridge
+{
+    // 手机震动(毫秒)
+    public static void Virbration(long milliseconds)
+    {
+        var player = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        var activity = player.GetStatic<AndroidJavaObject>("currentActivity");
+        var vibrator = activity.Call<AndroidJavaObject>("getSystemService", "vibrator");
+        vibrator.Call("vibrate", milliseconds);
+    }
+}
