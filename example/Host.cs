@@ -18,7 +18,7 @@ public class Host
     private readonly GameObject canvas;
     private readonly GameObject touch;
     private readonly List<Car> cars = new List<Car>();
-    private int phoneSeen, adsSeen, storeSeen;
+    private int phoneSeen, adsSeen, storeSeen, trackingSeen;
 
     public Host()
     {
@@ -58,7 +58,7 @@ public class Host
         Engine.RunFrame(FrameTime);
     }
 
-    // 场景里的一个物体, 挂在 parent 下
+    // An object of the scene, under parent.
     private static GameObject Child(string name, GameObject parent, params Type[] types)
     {
         var o = new GameObject(name, types.Where(t => t == typeof(RectTransform)).ToArray());
@@ -189,7 +189,7 @@ public class Host
         hud.failView = Ui("fail", hud.gameObject);
         ui.hud = hud.gameObject;
 
-        // 各页面由 UIManager 按游戏状态打开
+        // UIManager opens the screens by the game state.
         foreach (var view in new[] { ui.waitingView, ui.readyingView, ui.victoryView, ui.scoreView, ui.resultView, ui.settingView, ui.hud })
         {
             view.SetActive(false);
@@ -335,7 +335,8 @@ public class Host
         car.gameObject.SendMessage("OnTriggerEnter", sea);
     }
 
-    // What the player would see, and what the phone, the ads, the store and the saved settings recorded.
+    // What the player would see, and what the phone, the ads, the store and the tracking recorded since the last show,
+    // and the saved settings.
     public string Show()
     {
         var s = new StringBuilder();
@@ -376,7 +377,7 @@ public class Host
         Recorded(s, "phone", AndroidJavaObject.Calls, ref phoneSeen);
         Recorded(s, "ads", MoPubAndroid.Calls, ref adsSeen);
         Recorded(s, "store", UnityPurchasing.Calls, ref storeSeen);
-        s.AppendLine("tracking: " + string.Join("; ", AppsFlyer.Calls));
+        Recorded(s, "tracking", AppsFlyer.Calls, ref trackingSeen);
         s.AppendLine("banner: " + (MoPubAndroid.BannerShown && !PurchaseManager.isNoAds ? "shown" : "hidden"));
         s.AppendLine($"saved: skin {PlayerPrefs.GetInt("palyerCarSkin", 1)}, level {PlayerPrefs.GetInt("playerCarLevel", 1)}, name \"{PlayerPrefs.GetString("playerName")}\", "
             + $"vibration {(PlayerPrefs.GetInt("disableShake", 0) == 1 ? "off" : "on")}, level scene {PlayerPrefs.GetInt("scenesIndex", 0)}, noads \"{PlayerPrefs.GetString("noads")}\"");

@@ -14,9 +14,9 @@ public static class AppsFlyer {
 }
 
 public class MoPubBase {
-    public enum AdPosition { TopCenter, Centered, BottomCenter }
+    public enum AdPosition { BottomCenter }
     public class Consent {
-        public enum Status { Unknown, Consented, Denied }
+        public enum Status { Unknown }
     }
 }
 

@@ -10,12 +10,12 @@ namespace UnityEngine.Purchasing.Security {
 }
 
 namespace UnityEngine.Purchasing {
-    public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum FakeStoreUIMode { StandardUser }
+    public enum ProductType { NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
     public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable,
-        SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+        UserCancelled, PaymentDeclined }
+    public enum InitializationFailureReason { PurchasingUnavailable }
 
     public class StandardPurchasingModule {
         public FakeStoreUIMode useFakeStoreUIMode;

@@ -9,7 +9,6 @@ namespace UnityEngine {
     public record struct Vector3(float x, float y, float z) {
         public static readonly Vector3 zero = new Vector3(0, 0, 0);
         public static readonly Vector3 negativeInfinity = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
-        public Vector3(float x, float y) : this(x, y, 0) { }
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
