@@ -14,10 +14,14 @@ using UnityEngine.UI;
 public class Host
 {
     public const float FrameTime = 0.02f;
+    // The effects that show on the map, by their prefab names.
+    private static readonly string[] Effects = { "Collision", "Accelerate", "DieOcean", "DieMagma" };
 
     private readonly GameObject canvas;
     private readonly GameObject touch;
     private readonly List<Car> cars = new List<Car>();
+    private readonly HashSet<object> offMap = new HashSet<object>(ReferenceEqualityComparer.Instance);
+    private readonly HashSet<object> sunk = new HashSet<object>(ReferenceEqualityComparer.Instance);
     private int phoneSeen, adsSeen, storeSeen, trackingSeen;
 
     public Host()
@@ -55,7 +59,7 @@ public class Host
         BuildViews(canvas.GetComponent<UIManager>());
 
         scene.SetActive(true);
-        Engine.RunFrame(FrameTime);
+        Frame();
     }
 
     // An object of the scene, under parent.
@@ -229,7 +233,7 @@ public class Host
                 default:
                     return "unknown command: " + w[0] + "\n";
             }
-            Engine.RunFrame(FrameTime);
+            Frame();
             return "";
         }
         catch (Exception e) when (e is IndexOutOfRangeException || e is InvalidOperationException || e is FormatException || e is ArgumentException)
@@ -247,8 +251,15 @@ public class Host
     {
         for (float t = 0; t < seconds - FrameTime / 2; t += FrameTime)
         {
-            Engine.RunFrame(FrameTime);
+            Frame();
         }
+    }
+
+    // One frame, then the physics engine's triggers.
+    private void Frame()
+    {
+        Engine.RunFrame(FrameTime);
+        Triggers();
     }
 
     private static GameObject Find(string name)
@@ -323,16 +334,45 @@ public class Host
         b.gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = a.gameObject, contacts = new[] { new ContactPoint { thisCollider = bPart, otherCollider = aBody, point = point } } });
     }
 
-    // The car's exit leaves the map; the car falls until it reaches the sea (or the lava).
-    private static void Fall(Car car)
+    // The car's exit leaves the map; the car falls until the frames bring it to the sea (or the lava).
+    private void Fall(Car car)
     {
         Part(car, "Exit").gameObject.SendMessage("OnTriggerExit", Find("Map").GetComponent<Collider>());
-        var sea = UnityEngine.Object.FindObjectsOfType<Collider>().First(c => c.CompareTag("OceanDie") || c.CompareTag("OceanDieMagma"));
-        for (int i = 0; i < 500 && car.transform.position.y > sea.transform.position.y; i++)
+        for (int i = 0; i < 500 && car != null && !sunk.Contains(car); i++)
         {
-            Engine.RunFrame(FrameTime);
+            Frame();
         }
-        car.gameObject.SendMessage("OnTriggerEnter", sea);
+    }
+
+    // As the physics engine would, from where things are: a car's exit or an AI car's bound sensor leaves the map's
+    // rectangle or comes back onto it, and a car sinks to the height of the sea (or the lava), once.
+    private void Triggers()
+    {
+        var colliders = UnityEngine.Object.FindObjectsOfType<Collider>();
+        var map = colliders.FirstOrDefault(c => c.CompareTag("Map"));
+        var sea = colliders.FirstOrDefault(c => c.CompareTag("OceanDie") || c.CompareTag("OceanDieMagma"));
+        if (map == null || sea == null)
+        {
+            return;
+        }
+        var sensors = UnityEngine.Object.FindObjectsOfType<CarExit>().Select(e => e.transform)
+            .Concat(UnityEngine.Object.FindObjectsOfType<CarBounds>().Select(b => b.transform));
+        foreach (var sensor in sensors.ToList())
+        {
+            var d = sensor.position - map.transform.position;
+            bool off = Math.Abs(d.x) > map.transform.localScale.x / 2 || Math.Abs(d.z) > map.transform.localScale.z / 2;
+            if (off ? offMap.Add(sensor) : offMap.Remove(sensor))
+            {
+                sensor.gameObject.SendMessage(off ? "OnTriggerExit" : "OnTriggerEnter", map);
+            }
+        }
+        foreach (var car in UnityEngine.Object.FindObjectsOfType<Car>())
+        {
+            if (car.transform.position.y <= sea.transform.position.y && sunk.Add(car))
+            {
+                car.gameObject.SendMessage("OnTriggerEnter", sea);
+            }
+        }
     }
 
     // What the player would see, and what the phone, the ads, the store and the tracking recorded since the last show,
@@ -368,7 +408,13 @@ public class Host
             s.AppendLine($"{c.userName}{(flag != null ? " [" + flag.sprite?.name + "]" : "")}, {(c.GetWillDie() ? "out" : "alive")}, score {c.scoreNumber}, kills {c.killNumber}, "
                 + $"scale {c.transform.localScale.x:0.00}, heading {c.transform.rotation.eulerAngles.y:0}, at {c.transform.position}"
                 + (model != null ? ", skin " + model.Find("Car_body").GetComponent<Renderer>().material.mainTexture?.name : "")
-                + (model != null && model.Find("Car_Crown").gameObject.activeSelf ? ", crown" : ""));
+                + (model != null && model.Find("Car_Crown").gameObject.activeSelf ? ", crown" : "")
+                + (c is PlayerCar p && p.killTipGameObject.activeSelf ? $", tip \"{p.killTipGameObject.GetComponent<TextMesh>().text}\"" : ""));
+        }
+        var effects = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.name).Where(Effects.Contains).ToList();
+        if (effects.Count > 0)
+        {
+            s.AppendLine("effects: " + string.Join(", ", effects));
         }
         if (UnityEngine.Object.FindObjectsOfType<ParticleSystem>().Any(p => p.isPlaying))
         {

@@ -144,8 +144,7 @@ public class RoundTests : GameTest
         Assert.Equal(2, player.scoreNumber);
         Assert.Equal(1, player.killNumber);
         Assert.Equal(1 + 2 * 0.05f, player.GetComponent<Rigidbody>().mass, 3);
-        Assert.Equal("+2", player.killTipGameObject.GetComponent<TextMesh>().text);
-        Assert.True(player.killTipGameObject.activeSelf);
+        Assert.Contains(", tip \"+2\"", host.Show());
         Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "DieOcean");
         Run("wait 1");
         Assert.Equal(0.7f, player.transform.localScale.x, 3);
@@ -175,8 +174,17 @@ public class RoundTests : GameTest
         Restart(() => PlayerPrefs.SetInt("scenesIndex", 1));
         Play();
         Run("fall 1");
-        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "DieMagma");
-        Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "DieOcean");
+        Assert.Contains("effects: DieMagma" + System.Environment.NewLine, host.Show());
+    }
+
+    [Fact]
+    public void PlayerDrivingOffTheShrinkingMapFallsIntoTheSeaAndTheRoundEnds()
+    {
+        Play();
+        var player = Car("player");
+        Run("wait 4");
+        Assert.True(player == null);
+        Assert.Equal(GameState.GameStateResult, GameManager.Instance.gameState);
     }
 
     [Fact]
