@@ -20,8 +20,8 @@ public class Host
     private readonly GameObject canvas;
     private readonly GameObject touch;
     private readonly List<Car> cars = new List<Car>();
-    private readonly HashSet<object> offMap = new HashSet<object>(ReferenceEqualityComparer.Instance);
-    private readonly HashSet<object> sunk = new HashSet<object>(ReferenceEqualityComparer.Instance);
+    private readonly HashSet<Transform> offMap = new HashSet<Transform>(ReferenceEqualityComparer.Instance);
+    private readonly HashSet<Car> sunk = new HashSet<Car>(ReferenceEqualityComparer.Instance);
     private int phoneSeen, adsSeen, storeSeen, trackingSeen;
 
     public Host()
@@ -349,12 +349,8 @@ public class Host
     private void Triggers()
     {
         var colliders = UnityEngine.Object.FindObjectsOfType<Collider>();
-        var map = colliders.FirstOrDefault(c => c.CompareTag("Map"));
-        var sea = colliders.FirstOrDefault(c => c.CompareTag("OceanDie") || c.CompareTag("OceanDieMagma"));
-        if (map == null || sea == null)
-        {
-            return;
-        }
+        var map = colliders.First(c => c.CompareTag("Map"));
+        var sea = colliders.First(c => c.CompareTag("OceanDie") || c.CompareTag("OceanDieMagma"));
         var sensors = UnityEngine.Object.FindObjectsOfType<CarExit>().Select(e => e.transform)
             .Concat(UnityEngine.Object.FindObjectsOfType<CarBounds>().Select(b => b.transform));
         foreach (var sensor in sensors.ToList())
