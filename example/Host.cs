@@ -300,7 +300,7 @@ public class Host
     {
         var found = UnityEngine.Object.FindObjectsOfType<Car>();
         var player = found.OfType<PlayerCar>().FirstOrDefault();
-        if (player != null && (cars.Count == 0 || cars[0] != player))
+        if (cars.Count == 0 || (player != null && cars[0] != player))
         {
             cars.Clear();
             cars.Add(player);
