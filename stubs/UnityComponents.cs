@@ -96,11 +96,15 @@ namespace UnityEngine {
     }
 
     // The phone's Android side: each call is kept in Calls; a call that returns an object gives a stand-in object.
+    // Off Android there is no Java side, and making one throws.
     public class AndroidJavaObject {
         public static readonly List<string> Calls = new List<string>();
         readonly string className;
 
-        public AndroidJavaObject(string className) { this.className = className; }
+        public AndroidJavaObject(string className) {
+            if (Application.platform != RuntimePlatform.Android) throw new InvalidOperationException("No Java on " + Application.platform);
+            this.className = className;
+        }
 
         public void Call(string methodName, params object[] args) { Record(methodName, args); }
         public T Call<T>(string methodName, params object[] args) {

@@ -21,14 +21,14 @@ public abstract class GameTest
         Restart();
     }
 
-    // A new start of the app: what the process held is gone, the saved settings stay.
+    // A new start of the app: what the process held is gone, the saved settings stay; an Android phone unless saved says.
     protected void Restart(Action saved = null)
     {
         Environment.SetEnvironmentVariable("PLAYER_PREFS", prefs);
+        Application.platform = RuntimePlatform.Android;
         saved?.Invoke();
         PurchaseManager.isNoAds = false;
         UnityPurchasing.TestStorePays = false;
-        Application.platform = RuntimePlatform.Android;
         MoPubAndroid.Calls.Clear();
         UnityPurchasing.Calls.Clear();
         AppsFlyer.Calls.Clear();

@@ -18,6 +18,10 @@ public class RoundTests : GameTest
         Assert.Equal(GameState.GameStateWaiting, GameManager.Instance.gameState);
         Assert.True(UI.waitingView.activeSelf);
         Assert.Single(Object.FindObjectsOfType<PlayerCar>());
+
+        Restart(() => Application.platform = RuntimePlatform.IPhonePlayer);
+        Assert.Empty(AndroidJavaObject.Calls);
+        Assert.Equal(GameState.GameStateWaiting, GameManager.Instance.gameState);
     }
 
     [Fact]
@@ -105,6 +109,11 @@ public class RoundTests : GameTest
         Near(Along(playerHeading + 180, 6 / 2f), Velocity(player));
         Assert.Equal("com.unity3d.player.UnityPlayer.currentActivity", AndroidJavaObject.Calls[^3]);
         Assert.Equal("vibrator.vibrate(100)", AndroidJavaObject.Calls[^1]);
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        AndroidJavaObject.Calls.Clear();
+        Run("hit player 1");
+        Assert.Empty(AndroidJavaObject.Calls);
+        Near(Along(ai.transform.rotation.eulerAngles.y, 6), Velocity(player));
         Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Collision");
     }
 
@@ -120,6 +129,12 @@ public class RoundTests : GameTest
         Near(Along(aiHeading, 6), Velocity(player));
         Near(Along(playerHeading, 6), Velocity(ai));
         Run("wait 0.4");
+        Near(Along(playerHeading, 7), Velocity(player));
+
+        // a second bump before the first wears off keeps its whole push
+        Run("hit player 1", "wait 0.2", "hit player 1", "wait 0.2");
+        Near(Along(ai.transform.rotation.eulerAngles.y, 6), Velocity(player));
+        Run("wait 0.2");
         Near(Along(playerHeading, 7), Velocity(player));
     }
 

@@ -51,6 +51,10 @@ public class ShopTests : GameTest
         Assert.Equal("fail", Hud());
         Assert.False(PurchaseManager.isNoAds);
         Assert.True(MoPubAndroid.BannerShown);
+        Run("wait 1.5", "click removeAds", "wait 0.6");
+        Assert.Equal("loading", Hud());
+        Run("wait 0.5");
+        Assert.Equal("fail", Hud());
         Run("wait 2.1");
         Assert.Equal("hidden", Hud());
 
@@ -111,5 +115,17 @@ public class ShopTests : GameTest
         AdsManager.Instance.ShowRewardVideo();
         Assert.True(AdsManager.Instance.IsGetReward());
         Assert.Equal("RequestRewardedVideo YOUR_REWARDED_VIDEO_AD_UNIT_ID", MoPubAndroid.Calls.Last());
+
+        // a loaded ad that expires unshown is asked for again
+        Run("wait 0.1");
+        foreach (var expired in new[] { "OnInterstitialExpiredEvent", "OnRewardedVideoExpiredEvent" })
+        {
+            var raise = (System.Action<string>)typeof(MoPubManager).GetField(expired, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+            raise("unit");
+        }
+        Assert.Equal(new[] { "RequestInterstitialAd YOUR_INTERSTITIAL_AD_UNIT_ID", "RequestRewardedVideo YOUR_REWARDED_VIDEO_AD_UNIT_ID" }, MoPubAndroid.Calls.TakeLast(2));
+        Assert.False(AdsManager.IsRewardVideoLoaded());
+        Run("wait 0.1");
+        Assert.True(AdsManager.IsRewardVideoLoaded());
     }
 }

@@ -273,6 +273,7 @@ public class AdsManager : MonoBehaviour
     void OnInterstitialExpiredEvent( string adUnitId )
     {
         Debug.Log( "OnInterstitialExpiredEvent: " + adUnitId );
+        LoadInterstitialAd();
     }
 
     void OnRewardedVideoLoadedEvent( string adUnitId )
@@ -290,6 +291,7 @@ public class AdsManager : MonoBehaviour
     void OnRewardedVideoExpiredEvent( string adUnitId )
     {
         Debug.Log( "OnRewardedVideoExpiredEvent: " + adUnitId );
+        LoadRewardVideo();
     }
     
     void OnRewardedVideoShownEvent( string adUnitId )

@@ -6,6 +6,10 @@ public class LocalNotificationManager : MonoBehaviour
 
     public void SetNotificationMessage(string message, int hour, int minute, int second, bool isRepeatDay)
     {
+        if (Application.platform != RuntimePlatform.Android)
+        {
+            return;
+        }
         TestAndroidBridge.callAndroid();//初始化channel
         TestAndroidBridge.androidNotification(hour * 60 * 60 + minute * 60, "Bumper Battle", message, isRepeatDay); //设置本地推送
     }

@@ -58,6 +58,7 @@ public class Car : MonoBehaviour
     protected float dieTimeOff = 0.0f;
 
     protected GameObject car;
+    private Coroutine resumeCoroutine;
 
     protected GameObject carTailAccelerate;
 
@@ -146,7 +147,9 @@ public class Car : MonoBehaviour
                 return;
             }
 
-            StopCoroutine(resumeAuto());
+            if (resumeCoroutine != null) {
+                StopCoroutine(resumeCoroutine);
+            }
             lastCollisionCar = collision.gameObject;
 
             float eulerY = collision.gameObject.transform.localRotation.eulerAngles.y;
@@ -198,7 +201,7 @@ public class Car : MonoBehaviour
             }
 
             lastCollisionTime = System.DateTime.Now;
-            StartCoroutine(resumeAuto());
+            resumeCoroutine = StartCoroutine(resumeAuto());
         }
     }
 

@@ -9,6 +9,7 @@ public class HUDUI : MonoBehaviour
 
     public void ToggleVisible(bool show, HUDCategory category)
     {
+        StopAllCoroutines();
         gameObject.SetActive(show);
         loadingView.SetActive(category == HUDCategory.HUDCategoryWaiting);
         successView.SetActive(category == HUDCategory.HUDCategorySuccess);
