@@ -109,12 +109,14 @@ public class RoundTests : GameTest
         Near(Along(playerHeading + 180, 6 / 2f), Velocity(player));
         Assert.Equal("com.unity3d.player.UnityPlayer.currentActivity", AndroidJavaObject.Calls[^3]);
         Assert.Equal("vibrator.vibrate(100)", AndroidJavaObject.Calls[^1]);
+        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Collision");
+
+        // off Android the bump happens without the Android vibrator
         Application.platform = RuntimePlatform.IPhonePlayer;
         AndroidJavaObject.Calls.Clear();
         Run("hit player 1");
         Assert.Empty(AndroidJavaObject.Calls);
         Near(Along(ai.transform.rotation.eulerAngles.y, 6), Velocity(player));
-        Assert.Contains(Object.FindObjectsOfType<Transform>(), t => t.name == "Collision");
     }
 
     [Fact]
