@@ -37,9 +37,9 @@ public class Host
         var camera = Child("Main Camera", scene, typeof(Camera));
         camera.tag = "MainCamera";
         camera.transform.localRotation = Quaternion.Euler(60, 0, 0);
-        var victoryCm = Child("VictoryCamera", scene, typeof(VicotryCamera));
+        var victoryCm = Child("VictoryCamera", scene, typeof(VictoryCamera));
         victoryCm.SetActive(false);
-        victoryCm.GetComponent<VicotryCamera>().victoryEF = Child("VictoryParticles", victoryCm, typeof(ParticleSystem));
+        victoryCm.GetComponent<VictoryCamera>().victoryEF = Child("VictoryParticles", victoryCm, typeof(ParticleSystem));
 
         var manager = game.GetComponent<GameManager>();
         manager.levelScenes = new[] { Level("Ocean", "OceanDie", prefabs), Level("Lava", "OceanDieMagma", prefabs) };
@@ -387,7 +387,7 @@ public class Host
         var map = UnityEngine.Object.FindObjectsOfType<LocalNavMeshBuilder>().FirstOrDefault();
         if (map != null)
         {
-            s.AppendLine($"map: {map.transform.localScale.x:0.0} x {map.transform.localScale.z:0.0}" + (map.disableDymicNavMesh ? ", navmesh no longer rebuilt" : ""));
+            s.AppendLine($"map: {map.transform.localScale.x:0.0} x {map.transform.localScale.z:0.0}" + (map.disableDynamicNavMesh ? ", navmesh no longer rebuilt" : ""));
         }
         RefreshCars();
         for (int i = 0; i < cars.Count; i++)

@@ -22,7 +22,7 @@ public class MoPubBase {
 
 #pragma warning disable CS0067 // events the stand-in never raises
 public static class MoPubManager {
-    public static event Action<string> OnSdkInitalizedEvent;
+    public static event Action<string> OnSdkInitializedEvent;
     public static event Action<MoPubBase.Consent.Status, MoPubBase.Consent.Status, bool> OnConsentStatusChangedEvent;
     public static event Action OnConsentDialogLoadedEvent, OnConsentDialogShownEvent;
     public static event Action<string> OnConsentDialogFailedEvent;
@@ -36,7 +36,7 @@ public static class MoPubManager {
         OnRewardedVideoClickedEvent, OnRewardedVideoClosedEvent, OnRewardedVideoLeavingApplicationEvent;
     public static event Action<string, string, float> OnRewardedVideoReceivedRewardEvent;
 
-    internal static void SdkInitialized(string u) { OnSdkInitalizedEvent?.Invoke(u); }
+    internal static void SdkInitialized(string u) { OnSdkInitializedEvent?.Invoke(u); }
     internal static void AdLoaded(string u, float h) { OnAdLoadedEvent?.Invoke(u, h); }
     internal static void InterstitialLoaded(string u) { OnInterstitialLoadedEvent?.Invoke(u); }
     internal static void InterstitialShownThenDismissed(string u) {

@@ -215,7 +215,7 @@ public class RoundTests : GameTest
         Assert.InRange(map.transform.localScale.x, before - 7.6f, before - 7.4f);
         Assert.False(NavMesh.SamplePosition(new Vector3(14, 0, 0), out _, 1, NavMesh.AllAreas));
         Run("wait 1.5");
-        Assert.True(map.disableDymicNavMesh);
+        Assert.True(map.disableDynamicNavMesh);
         Assert.InRange(map.transform.localScale.x, 8.5f, 9);
         Assert.True(NavMesh.SamplePosition(new Vector3(4, 0, 0), out _, 1, NavMesh.AllAreas));
         Assert.False(NavMesh.SamplePosition(new Vector3(6, 0, 0), out _, 1, NavMesh.AllAreas));

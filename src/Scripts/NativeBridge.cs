@@ -3,7 +3,7 @@ using UnityEngine;
 public class NativeBridge
 {
     // 手机震动(毫秒)
-    public static void Virbration(long milliseconds)
+    public static void Vibration(long milliseconds)
     {
         if (Application.platform != RuntimePlatform.Android)
         {

@@ -202,7 +202,7 @@ public class GameManager : MonoBehaviour
 
     public void ChangePlayerCarSkin(bool next)
     {
-        carsController.playerCar.GetComponent<PlayerCar>().ChangePalyerCarSkin(next);
+        carsController.playerCar.GetComponent<PlayerCar>().ChangePlayerCarSkin(next);
     }
 
     public void RotatePlayerCar(Vector3 direction)

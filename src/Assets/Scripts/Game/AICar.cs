@@ -85,8 +85,8 @@ public class AICar : Car {
         Renderer carFaceRender = car.transform.Find("Car_Face").GetComponent<Renderer>();
         carFaceRender.material.mainTexture = carFaceTextures[bodyIndex];
 
-        SpriteRenderer conutryRenderer = conutryGameObject.GetComponent<SpriteRenderer>();
-        conutryRenderer.sprite = conutryImages[carInfoItem.Country - 1];
+        SpriteRenderer countryRenderer = conutryGameObject.GetComponent<SpriteRenderer>();
+        countryRenderer.sprite = conutryImages[carInfoItem.Country - 1];
 
         TextMesh nameText = nameGameObject.GetComponent<TextMesh>();
         nameText.text = carInfoItem.Name;
@@ -279,8 +279,8 @@ public class AICar : Car {
     // ai是否到目标点
     bool pathComplete()
     {
-        var distemce = navMeshAgent.remainingDistance;
-        if (distemce != Mathf.Infinity && navMeshAgent.pathStatus == NavMeshPathStatus.PathComplete && distemce > 0 && distemce < 0.5)
+        var distance = navMeshAgent.remainingDistance;
+        if (distance != Mathf.Infinity && navMeshAgent.pathStatus == NavMeshPathStatus.PathComplete && distance > 0 && distance < 0.5)
         {
             return true;
         }

@@ -187,9 +187,9 @@ public class Car : MonoBehaviour
                 Vector3 force = Util.GetForceByAngles(eulerY, collisionSpeed * (1.5f + (otherMass - 1)) * otherMass);
                 rb.AddForce(force, ForceMode.Impulse);
 
-                GameObject effct = Instantiate(acceleratePrefab, carTail.transform);
-                effct.transform.localPosition = Vector3.zero;
-                Destroy(effct, 0.3f);
+                GameObject effect = Instantiate(acceleratePrefab, carTail.transform);
+                effect.transform.localPosition = Vector3.zero;
+                Destroy(effect, 0.3f);
             }
             else if (newHaveTailCollider)
             {

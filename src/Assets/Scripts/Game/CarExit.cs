@@ -20,8 +20,8 @@ public class CarExit : MonoBehaviour
     {
         if (other.gameObject.CompareTag("Map"))
         {
-            var ai = carObject.GetComponent<Car>();
-            ai.CarWillExit();
+            var car = carObject.GetComponent<Car>();
+            car.CarWillExit();
         }
     }
 }

@@ -50,7 +50,7 @@ public class CarsController : MonoBehaviour
             {
                 mapBox.transform.localScale = new Vector3(thisMapScale.x - Time.deltaTime * originMapScale.x * GameManager.Instance.mapScaleRate, thisMapScale.y, thisMapScale.z - Time.deltaTime * originMapScale.z* GameManager.Instance.mapScaleRate);
             } else {
-                localNavMesh.disableDymicNavMesh = true;
+                localNavMesh.disableDynamicNavMesh = true;
             }
         }
     }
@@ -78,17 +78,17 @@ public class CarsController : MonoBehaviour
     /// 获取存活车辆
     /// </summary>
     private List<GameObject> LiveCar() {
-        var tg = new List<GameObject>();
+        var liveCars = new List<GameObject>();
 
         for (int i = 0; i < cars.Count; i++) {
             var item = cars[i];
             
             if (IsCarLive(item)) {
-                tg.Add(item);
+                liveCars.Add(item);
             }
         }
 
-        return tg;
+        return liveCars;
     }
 
     /// <summary>
@@ -171,8 +171,8 @@ public class CarsController : MonoBehaviour
 
             car.BeginGame();
 
-            int ss = UnityEngine.Random.Range(0, 20);
-            StartCoroutine(ExecuteAfterTime(item, ss / 10.0f));
+            int delayTenths = UnityEngine.Random.Range(0, 20);
+            StartCoroutine(ExecuteAfterTime(item, delayTenths / 10.0f));
         }
     }
 

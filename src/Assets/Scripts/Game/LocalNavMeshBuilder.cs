@@ -7,10 +7,10 @@ using UnityEngine.AI;
 public class LocalNavMeshBuilder : MonoBehaviour {
     // 地图缩到最小后不再重建
     [HideInInspector]
-    public bool disableDymicNavMesh = false;
+    public bool disableDynamicNavMesh = false;
 
     void Update() {
-        if (!disableDymicNavMesh) {
+        if (!disableDynamicNavMesh) {
             NavMeshBuilder.UpdateNavMeshData(new Bounds(transform.position, transform.localScale));
         }
     }

@@ -94,7 +94,7 @@ public class PlayerCar : Car {
         base.OnCarCollision(collisionPoint);
 
         if (!SaveManager.Instance.disableShake) {
-            NativeBridge.Virbration(100);//震动
+            NativeBridge.Vibration(100);//震动
         }
     }
 
@@ -111,12 +111,12 @@ public class PlayerCar : Car {
         this.carsController.killerName = this.killerName;
 
         if (!SaveManager.Instance.disableShake) {
-            NativeBridge.Virbration(250);//震动
+            NativeBridge.Vibration(250);//震动
         }
     }
 
     // 改变皮肤
-    public void ChangePalyerCarSkin(bool next) {
+    public void ChangePlayerCarSkin(bool next) {
         var skinIndex = SaveManager.Instance.playerSkin;
         if (next) {
             skinIndex++;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class VicotryCamera : MonoBehaviour
+public class VictoryCamera : MonoBehaviour
 {
     [Header("胜利粒子")] public GameObject victoryEF;
 
