@@ -48,7 +48,7 @@ namespace UnityEngine.Purchasing {
 
     public class ProductDefinition { public string id, storeSpecificId; public ProductType type; }
     public class Product { public ProductDefinition definition; public bool availableToPurchase = true; }
-    public class PurchaseEventArgs { public Product purchasedProduct; }
+    public class PurchaseEventArgs { }
 
     public class ProductCollection {
         internal readonly List<Product> all = new List<Product>();
@@ -92,17 +92,15 @@ namespace UnityEngine.Purchasing {
                     listener.OnPurchaseFailed(p, PurchaseFailureReason.PaymentDeclined);
                 } else {
                     owned[p.definition.id] = p;
-                    Calls.Add("InitiatePurchase " + p.definition.id + " paid, " + listener.ProcessPurchase(Paid(p)));
+                    Calls.Add("InitiatePurchase " + p.definition.id + " paid, " + listener.ProcessPurchase(new PurchaseEventArgs()));
                 }
             }
 
             void Restore(Action<bool> done) {
                 Calls.Add("RestoreTransactions " + (TestStorePays ? "true, owned: " + string.Join(",", owned.Keys) : "false"));
-                if (TestStorePays) foreach (var p in new List<Product>(owned.Values)) listener.ProcessPurchase(Paid(p));
+                if (TestStorePays) foreach (var p in new List<Product>(owned.Values)) listener.ProcessPurchase(new PurchaseEventArgs());
                 done(TestStorePays);
             }
-
-            static PurchaseEventArgs Paid(Product p) { return new PurchaseEventArgs { purchasedProduct = p }; }
         }
     }
 }

@@ -94,8 +94,6 @@ public class PurchaseManager : MonoBehaviour, IStoreListener
 
         Debug.Log("购买成功！");
 
-        string productId = e.purchasedProduct.definition.id;
-
         AdsManager.Instance.SwitchBanner(false);
         isNoAds = true;
         PlayerPrefs.SetString("noads", "true");

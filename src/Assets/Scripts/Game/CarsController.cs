@@ -114,9 +114,7 @@ public class CarsController : MonoBehaviour
         } else {
             var lastTime = this.collisionEFTime[collisionPoint];
 
-            TimeSpan ts1 = new TimeSpan(time.Ticks);
-            TimeSpan ts2 = new TimeSpan(lastTime.Ticks);
-            var off = ts1.Subtract(ts2).Duration();
+            var off = (time - lastTime).Duration();
             if (off.TotalMilliseconds > 500) {
                 this.collisionEFTime[collisionPoint] = time;
                 return true;
@@ -163,7 +161,6 @@ public class CarsController : MonoBehaviour
     /// 开始游戏
     /// </summary>
     public void GameBegin() {
-        var cs = new List<GameObject>();
         for (int i = 0; i < cars.Count; i++) {
             var item = cars[i];
 
@@ -200,7 +197,6 @@ public class CarsController : MonoBehaviour
     }
 
     public void DebugVictory() {
-        var cs = new List<GameObject>();
         for (int i = 0; i < cars.Count; i++){
             var item = cars[i];
             var car = item.GetComponent<Car>();
