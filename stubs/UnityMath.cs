@@ -7,7 +7,7 @@ namespace UnityEngine {
     }
 
     public record struct Vector3(float x, float y, float z) {
-        public static readonly Vector3 zero = new Vector3(0, 0, 0);
+        public static readonly Vector3 zero = new Vector3(0, 0, 0), one = new Vector3(1, 1, 1);
         public static readonly Vector3 negativeInfinity = new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity);
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -26,7 +26,7 @@ namespace UnityEngine {
     }
 
     public static class Mathf {
-        public const float PI = MathF.PI, Deg2Rad = PI / 180f, Infinity = float.PositiveInfinity;
+        public const float PI = MathF.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI, Infinity = float.PositiveInfinity;
         public static float Tan(float f) { return MathF.Tan(f); }
         public static float Atan(float f) { return MathF.Atan(f); }
         public static float Sin(float f) { return MathF.Sin(f); }

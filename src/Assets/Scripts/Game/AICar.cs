@@ -233,7 +233,7 @@ public class AICar : Car {
         float range = 40f;
         var angle = UnityEngine.Random.Range(180 - range, 180 + range);
 
-        float eulerAngleY = angle + Mathf.Atan(v.x / v.z) * 180f / Mathf.PI;
+        float eulerAngleY = angle + Mathf.Atan(v.x / v.z) * Mathf.Rad2Deg;
 
         var newAngle = transform.rotation.eulerAngles.y + eulerAngleY;
 

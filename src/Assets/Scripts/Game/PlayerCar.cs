@@ -142,7 +142,7 @@ public class PlayerCar : Car {
             return;
         }
 
-        float angle = Mathf.Atan(d.x / d.y) * 180.0f / Mathf.PI;
+        float angle = Mathf.Atan(d.x / d.y) * Mathf.Rad2Deg;
         if (d.y < 0) {
             angle = angle + 180.0f;
         }

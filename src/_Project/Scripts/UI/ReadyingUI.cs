@@ -46,7 +46,7 @@ public class ReadyingUI : MonoBehaviour
         text.text = "GO!";
         const float duration = 0.4f;
         text.CrossFadeAlpha(1f, duration, false);
-        textObj.transform.DOScale(new Vector3(1f, 1f, 1f), duration);
+        textObj.transform.DOScale(Vector3.one, duration);
         yield return null;
     }
 }

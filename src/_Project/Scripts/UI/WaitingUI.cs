@@ -85,7 +85,7 @@ public class WaitingUI : MonoBehaviour
     {
         var sequence = DOTween.Sequence();
         sequence.Insert(1.0f, levelBox.transform.DOScale(new Vector3(1.4f, 1.4f, 1f), 0.25f).SetEase(Ease.InQuad));
-        sequence.Append(levelBox.transform.DOScale(new Vector3(1f, 1f, 1f), 0.25f).SetEase(Ease.OutQuad));
+        sequence.Append(levelBox.transform.DOScale(Vector3.one, 0.25f).SetEase(Ease.OutQuad));
     }
 
     public void RemoveAdsAction()
