@@ -26,7 +26,7 @@ namespace UnityEngine {
     }
 
     public static class Mathf {
-        public const float PI = MathF.PI, Deg2Rad = PI / 180f, Rad2Deg = 180f / PI, Infinity = float.PositiveInfinity;
+        public const float Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI, Infinity = float.PositiveInfinity;
         public static float Tan(float f) { return MathF.Tan(f); }
         public static float Atan(float f) { return MathF.Atan(f); }
         public static float Sin(float f) { return MathF.Sin(f); }

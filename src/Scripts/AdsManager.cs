@@ -27,7 +27,7 @@ public class AdsManager : MonoBehaviour
     void OnEnable()
     {
         // Register for all the events
-        MoPubManager.OnSdkInitializedEvent           += OnSdkInitializedEvent;
+        MoPubManager.OnSdkInitializedEvent          += OnSdkInitializedEvent;
         MoPubManager.OnConsentStatusChangedEvent    += OnConsentStatusChangedEvent;
         MoPubManager.OnConsentDialogLoadedEvent     += OnConsentDialogLoadedEvent;
         MoPubManager.OnConsentDialogFailedEvent     += OnConsentDialogFailedEvent;
@@ -57,7 +57,7 @@ public class AdsManager : MonoBehaviour
     void OnDisable()
     {
         // Remove all event handlers
-        MoPubManager.OnSdkInitializedEvent           -= OnSdkInitializedEvent;
+        MoPubManager.OnSdkInitializedEvent          -= OnSdkInitializedEvent;
         MoPubManager.OnConsentStatusChangedEvent    -= OnConsentStatusChangedEvent;
         MoPubManager.OnConsentDialogLoadedEvent     -= OnConsentDialogLoadedEvent;
         MoPubManager.OnConsentDialogFailedEvent     -= OnConsentDialogFailedEvent;
